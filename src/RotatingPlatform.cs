@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class RotatingPlatform : MonoBehaviour
+{
+    float i;
+
+    public float speed;
+
+    Vector3 originalRotation;
+
+    void Start()
+    {
+        originalRotation = transform.eulerAngles;
+    }
+
+    private void FixedUpdate()
+    {
+        // Angle accumulates without wrapping; speed is in degrees per second, added to the start
+        // angle.
+        i += Time.deltaTime * speed;
+
+        GetComponent<Rigidbody2D>().MoveRotation(i + originalRotation.z);
+    }
+}

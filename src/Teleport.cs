@@ -1,0 +1,43 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Sits on one portal's collider object; its parent is one portal and the grandparent holds exactly
+/// the pair, each with child 0 as exit point and child 1 as collider.
+/// </summary>
+public class Teleport : MonoBehaviour {
+
+	public bool collisionTimeFlag;
+	private int i;
+
+	void OnCollisionEnter2D(Collision2D col) {
+
+
+		if (col.transform.tag == "Player") {
+			if (!collisionTimeFlag) {
+				if ((Mathf.Abs (col.relativeVelocity.y)) > 0.5f) {
+					// Picks the other portal: sibling 0 maps to 1, anything else to 0.
+					if (transform.parent.GetSiblingIndex () == 0) {
+						i = 1;
+					} else {
+						i = 0;
+					}
+					collisionTimeFlag = true;
+					// Re-enables the exit collider after half a second, so the arrival doesn't
+					// bounce straight back.
+					Invoke ("CollisionTime", 0.5f);
+					transform.parent.parent.transform.GetChild (i).GetChild (1).GetComponent<BoxCollider2D> ().enabled = false;
+					col.transform.position = new Vector2 (transform.parent.parent.transform.GetChild (i).GetChild (0).position.x, transform.parent.parent.transform.GetChild (i).GetChild (0).position.y);
+					// Keeps impact speed but redirects it along the exit's up axis.
+					col.transform.GetComponent<Rigidbody2D> ().velocity = col.relativeVelocity.magnitude * transform.parent.parent.transform.GetChild (i).GetChild (0).up;
+				}
+			}
+		}
+	}
+
+	void CollisionTime(){
+		collisionTimeFlag = false;
+		transform.parent.parent.transform.GetChild (i).GetChild (1).GetComponent<BoxCollider2D> ().enabled = true;
+	}
+		
+}
