@@ -40,9 +40,9 @@ public class AddStripes : MonoBehaviour
             if (transform.eulerAngles.z != originalRotation)
             {
                 // Children come in pairs (the +offset stripe, then the -offset stripe) as Gravity
-                // creates them. With a centre arrow present, index 0 is that arrow, so the pairing
-                // is shifted by one.
-                for (int i = 0; i < empty.transform.childCount; i += 2)
+                // creates them. With a centre arrow present, index 0 is that arrow, so the pairs
+                // start at index 1.
+                for (int i = empty.transform.childCount % 2; i < empty.transform.childCount; i += 2)
                 {
                     empty.transform.GetChild(i).transform.position = transform.position + new Vector3(ByRotationMatrix(new Vector2(0.266f * count, 0), transform.eulerAngles.z).x, ByRotationMatrix(new Vector2(0.266f * count, 0), transform.eulerAngles.z).y, -0.1f);
                     empty.transform.GetChild(i + 1).transform.position = transform.position - new Vector3(ByRotationMatrix(new Vector2(0.266f * count, 0), transform.eulerAngles.z).x, ByRotationMatrix(new Vector2(0.266f * count, 0), transform.eulerAngles.z).y, 0.1f);
