@@ -155,4 +155,122 @@ public class PlatformTests
         Assert.Equal(1, GameObject.Find("Platform").transform.position.x, 4);
         Assert.Equal(2 + System.Math.Sin(0.2), GameObject.Find("Platform").transform.position.y, 4);
     }
+
+    [Fact]
+    public void AFlippingPlatformFlipsOnItsDelaysUntilThePlayerStopsIt()
+    {
+        Load("Level", () => {
+            Tilting();
+            var flip = Make("Platform", components: new[] { typeof(Rigidbody2D), typeof(RestoreRotation), typeof(PlatformSandwitchRotate) }).GetComponent<PlatformSandwitchRotate>();
+            flip.startTime = 0.1f;
+            flip.firstFlipRotation = 90;
+            flip.secondFlipRotation = -30;
+            flip.secondFlipDelay = 0.2f;
+            flip.firstFlipDelay = 0.3f;
+            flip.stopOnTouch = true;
+        });
+        var platform = GameObject.Find("Platform");
+        Frames(15);
+        Assert.Equal(90, Body("Platform").rotation);
+        Frames(10);
+        Assert.Equal(330, platform.transform.eulerAngles.z, 3);
+        Frames(15);
+        Assert.Equal(90, Body("Platform").rotation);
+        platform.SendMessage("OnCollisionEnter2D", new Collision2D(Make("Coin", tag: "Player")));
+        Frames(100);
+        Assert.Equal(0, Body("Platform").rotation, 2);
+    }
+
+    static ResizePlatform Resizable()
+    {
+        Make("Coin", tag: "Player");
+        var holder = Make("ResizablePlatform", Make("OtherPlatforms", tag: "OtherPlatforms").transform);
+        var resize = Make("ResizablePlatformImage", holder.transform, components: new[] { typeof(AddStripes), typeof(ResizePlatform) }).GetComponent<ResizePlatform>();
+        resize.transform.localScale = new Vector3(0.2f, 0.1f, 1);
+        resize.shrink = true;
+        resize.shrinkSpeed = resize.expandSpeed = 1;
+        resize.shrinkLimit = 0.1f;
+        resize.expandLimit = 0.2f;
+        return resize;
+    }
+
+    [Fact]
+    public void AResizingPlatformShrinksToItsLimitOrAlternates_OnTouchOnlyWhileThePlayerStays()
+    {
+        Load("Level", () => Resizable());
+        var resize = GameObject.Find("ResizablePlatformImage").GetComponent<ResizePlatform>();
+        Frames(20);
+        Assert.InRange(resize.transform.localScale.x, 0.079f, 0.1f);
+
+        Load("Level", () => Resizable().alternate = true);
+        resize = GameObject.Find("ResizablePlatformImage").GetComponent<ResizePlatform>();
+        Frames(3);
+        Assert.Equal(0.14f, resize.transform.localScale.x, 4);
+        Assert.True(resize.expand && !resize.shrink);
+        Frames(3);
+        Assert.Equal(0.2f, resize.transform.localScale.x, 4);
+        Assert.True(resize.shrink && !resize.expand);
+
+        Load("Level", () => Resizable().resizeOnTouch = true);
+        resize = GameObject.Find("ResizablePlatformImage").GetComponent<ResizePlatform>();
+        Frames(5);
+        resize.gameObject.SendMessage("OnCollisionStay2D", new Collision2D(Make("Box")));
+        Assert.Equal(0.2f, resize.transform.localScale.x);
+        resize.gameObject.SendMessage("OnCollisionStay2D", new Collision2D(GameObject.Find("Coin")));
+        Assert.Equal(0.18f, resize.transform.localScale.x, 4);
+    }
+
+    [Fact]
+    public void AFastContactTeleportsTheCoinToTheOtherExit_ASlowOneDoesNothing()
+    {
+        Load("Level", () => {
+            var pair = Make("Teleporters");
+            for (int i = 0; i < 2; i++) {
+                var portal = Make("Portal" + i, pair.transform);
+                portal.transform.position = new Vector3(5 * i, -5 * i);
+                var exit = Make("Exit", portal.transform).transform;
+                exit.position = portal.transform.position;
+                exit.eulerAngles = new Vector3(0, 0, 90 * i);
+                Make("Collider", portal.transform, "Teleporter", typeof(Teleport), typeof(BoxCollider2D));
+            }
+            Make("Coin", tag: "Player", components: typeof(Rigidbody2D));
+        });
+        var coin = GameObject.Find("Coin");
+        var portals = GameObject.Find("Teleporters").transform;
+        portals.GetChild(0).GetChild(1).gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(coin, new Vector2(0, -0.4f)));
+        Assert.Equal(new Vector3(0, 0), coin.transform.position);
+        portals.GetChild(0).GetChild(1).gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(coin, new Vector2(0, -3)));
+        Assert.Equal(new Vector3(5, -5), coin.transform.position);
+        Assert.Equal(-3, coin.GetComponent<Rigidbody2D>().velocity.x, 4);
+        Assert.Equal(0, coin.GetComponent<Rigidbody2D>().velocity.y, 4);
+        var exit = portals.GetChild(1).GetChild(1).GetComponent<BoxCollider2D>();
+        Frames(24);
+        Assert.False(exit.enabled);
+        Frames(2);
+        Assert.True(exit.enabled);
+    }
+
+    [Fact]
+    public void AGravityPlatformGivesTheCoinItsGravityAndFlipsItsOwn()
+    {
+        Load("Level", () => {
+            var platform = Make("GravityPlatform", Tilting().transform, components: new[] { typeof(AddStripes), typeof(ChangeGravity) });
+            platform.transform.localScale = new Vector3(0.1f, 0.1f, 1);
+            platform.GetComponent<ChangeGravity>().coinGravity = -2;
+            platform.GetComponent<ChangeGravity>().changeGravityOnTouch = true;
+            Make("Coin", tag: "Player", components: typeof(Rigidbody2D));
+        });
+        Frames(1);
+        var platform = GameObject.Find("GravityPlatform");
+        var tilting = GameObject.Find("Platforms").GetComponent<PlatformTilting>();
+        Assert.Equal(0, GameObject.Find("GravityPlatformStripes").transform.GetChild(0).eulerAngles.z);
+        platform.SendMessage("OnCollisionEnter2D", new Collision2D(GameObject.Find("Coin")));
+        Frames(1);
+        Assert.Equal(-2, GameObject.Find("Coin").GetComponent<Rigidbody2D>().gravityScale);
+        Assert.True(tilting.gravity);
+        Assert.Equal(180, GameObject.Find("GravityPlatformStripes").transform.GetChild(0).eulerAngles.z);
+        platform.SendMessage("OnCollisionEnter2D", new Collision2D(GameObject.Find("Coin")));
+        Assert.Equal(2, GameObject.Find("Coin").GetComponent<Rigidbody2D>().gravityScale);
+        Assert.False(tilting.gravity);
+    }
 }
