@@ -221,6 +221,23 @@ public class PlatformTests
     }
 
     [Fact]
+    public void AResizablePlatformsMarkersAreRebuiltAsItShrinks()
+    {
+        Load("Level", () => {
+            var resize = Resizable();
+            resize.transform.localScale = new Vector3(0.115f, 0.1f, 1);
+            resize.shrinkLimit = 0.03f;
+        });
+        var holder = GameObject.Find("ResizablePlatform").transform;
+        var markers = new List<int>();
+        for (int i = 0; i < 6; i++) {
+            Frames(1);
+            markers.Add(holder.childCount - 1);
+        }
+        Assert.Equal(new[] { 7, 5, 5, 3, 1, 1 }, markers);
+    }
+
+    [Fact]
     public void AFastContactTeleportsTheCoinToTheOtherExit_ASlowOneDoesNothing()
     {
         Load("Level", () => {
