@@ -178,8 +178,9 @@ public class LevelTests
             Assert.True(Sound("PiggySounds", 0).isPlaying);
             Frames(11);
             Assert.True(Sound("PiggySounds", 1).isPlaying);
+            Frames(14);
             Assert.False(Sound("PiggySounds", 2).isPlaying);
-            Frames(20);
+            Frames(6);
             Assert.True(Sound("PiggySounds", 2).isPlaying);
             var panel = GameObject.Find("CongratulationsEmpty").transform.GetChild(0);
             Frames(200);
