@@ -62,6 +62,7 @@ SceneManager.LoadScene("RandomGift");
 Frames(1);
 var slot = GameObject.Find("Slot2");
 slot.SendMessage("OnTriggerEnter2D", GameObject.Find("Coin").GetComponent<Collider2D>());
+GameObject.Find("Coin").SendMessage("OnTriggerEnter2D", slot.GetComponent<Collider2D>());
 Console.WriteLine($"gift slot 2 drew coin {slot.GetComponent<SpriteRenderer>().sprite.name}, key saved: {PlayerPrefs.HasKey(slot.GetComponent<SpriteRenderer>().sprite.name)}");
 frames = 0;
 while (!GameObject.Find("Canvas").transform.GetChild(1).gameObject.activeSelf && frames++ < 1000)

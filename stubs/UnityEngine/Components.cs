@@ -72,7 +72,7 @@ namespace UnityEngine
             {
                 Vector3 half = sprite ? Vector3.Scale(transform.lossyScale, 0.5f * (Vector3)sprite.size) : default;
                 float cos = Mathf.Abs(Mathf.Cos(transform.rotation.angle * Mathf.Deg2Rad)), sin = Mathf.Abs(Mathf.Sin(transform.rotation.angle * Mathf.Deg2Rad));
-                return new Bounds { center = transform.position, extents = new Vector3(Mathf.Abs(half.x) * cos + Mathf.Abs(half.y) * sin, Mathf.Abs(half.x) * sin + Mathf.Abs(half.y) * cos) };
+                return new Bounds { extents = new Vector3(Mathf.Abs(half.x) * cos + Mathf.Abs(half.y) * sin, Mathf.Abs(half.x) * sin + Mathf.Abs(half.y) * cos) };
             }
         }
     }
@@ -128,9 +128,7 @@ namespace UnityEngine
 
     public enum DeviceType
     {
-        Unknown,
         Handheld,
-        Console,
         Desktop
     }
 
@@ -142,6 +140,6 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1080;
+        public static int width => 1080;
     }
 }

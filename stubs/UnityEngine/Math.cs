@@ -95,6 +95,6 @@ namespace UnityEngine
 
     public struct Bounds
     {
-        public Vector3 center, extents;
+        public Vector3 extents;
     }
 }
