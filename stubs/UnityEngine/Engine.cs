@@ -37,18 +37,14 @@ namespace UnityEngine
                             more = true;
                         }
                 }
-                foreach (var b in Behaviours())
-                    if (b && b.isActiveAndEnabled && started.Contains(b))
-                        Call(b, "FixedUpdate");
+                Run("FixedUpdate");
                 foreach (var due in invokes.Where(i => i.due <= time + 1e-6).ToList())
                 {
                     invokes.Remove(due);
                     if (due.behaviour)
                         Call(due.behaviour, due.method);
                 }
-                foreach (var b in Behaviours())
-                    if (b && b.isActiveAndEnabled && started.Contains(b))
-                        Call(b, "Update");
+                Run("Update");
                 foreach (var o in destroyQueue.ToList())
                     o.DestroyNow();
                 destroyQueue.Clear();
@@ -73,6 +69,13 @@ namespace UnityEngine
             activeScene = name;
             levelLoadTime = time;
             scenes[name]();
+        }
+
+        static void Run(string message)
+        {
+            foreach (var b in Behaviours())
+                if (b && b.isActiveAndEnabled && started.Contains(b))
+                    Call(b, message);
         }
 
         static List<MonoBehaviour> Behaviours() => objects.ToList().SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
