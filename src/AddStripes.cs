@@ -113,9 +113,9 @@ public class AddStripes : MonoBehaviour
         int count = 1;
         int numberOfStripes = (int)Mathf.Floor((transform.lossyScale.x - 0.01f) / 0.03f);
 
-        // More siblings than the new stripe count means old markers remain; the parent's child 0
-        // is kept as the platform itself.
-        if (transform.parent.childCount - 1 > numberOfStripes)
+        // Any sibling means old markers (or the nail) remain; the parent's child 0 is kept as the
+        // platform itself.
+        if (transform.parent.childCount - 1 > 0)
         {
             for (int i = 1; i < transform.parent.transform.childCount; i++)
             {

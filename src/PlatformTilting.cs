@@ -126,9 +126,9 @@ public class PlatformTilting : MonoBehaviour {
                 // The target is always 90° beyond the current rotation, so holding the key keeps
                 // the platform turning. Each step it moves toutch*deltaTime of that gap, about
                 // 1.8° at a 0.02 s step.
-                platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, tiltAngle + platform.GetComponent<Rigidbody2D>().rotation + originalPlatformRotation, toutch * Time.deltaTime));
+                platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, tiltAngle + platform.GetComponent<Rigidbody2D>().rotation, toutch * Time.deltaTime));
             } else if (Input.GetKey(KeyCode.RightArrow)) {
-                platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, -tiltAngle + platform.GetComponent<Rigidbody2D>().rotation + originalPlatformRotation, toutch * Time.deltaTime));
+                platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, -tiltAngle + platform.GetComponent<Rigidbody2D>().rotation, toutch * Time.deltaTime));
             } else {
                 // With no input the platform eases back to the angle it had when it was chosen.
                 platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, originalPlatformRotation, Time.deltaTime));
@@ -153,9 +153,9 @@ public class PlatformTilting : MonoBehaviour {
                     // cancel. A touch exactly on the centre line does nothing.
                     foreach (var touch in Input.touches) {
                         if (touch.position.x < Screen.width / 2) {
-                            platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, tiltAngle + platform.GetComponent<Rigidbody2D>().rotation + originalPlatformRotation, toutch * Time.deltaTime));
+                            platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, tiltAngle + platform.GetComponent<Rigidbody2D>().rotation, toutch * Time.deltaTime));
                         } else if (touch.position.x > Screen.width / 2) {
-                            platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, -tiltAngle + platform.GetComponent<Rigidbody2D>().rotation + originalPlatformRotation, toutch * Time.deltaTime));
+                            platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, -tiltAngle + platform.GetComponent<Rigidbody2D>().rotation, toutch * Time.deltaTime));
                         }
                     }
                 } else {
@@ -178,6 +178,7 @@ public class PlatformTilting : MonoBehaviour {
 
     void PreviousPlatform(int i) {
         platform = transform.GetChild(i);
+        nextPlatform = i;
         originalPlatformRotation = platform.GetComponent<Rigidbody2D>().rotation;
     }
 
@@ -194,6 +195,7 @@ public class PlatformTilting : MonoBehaviour {
 
     void GPreviousPlatform(int i) {
         platform = transform.GetChild(i);
+        nextPlatform = i;
         originalPlatformRotation = platform.GetComponent<Rigidbody2D>().rotation;
     }
 

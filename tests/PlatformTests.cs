@@ -16,11 +16,11 @@ public class PlatformTests
         return tilting;
     }
 
-    // Two platforms of 2 x 0.2 units at y 0 and -3, the coin on the first.
+    // Three platforms of 2 x 0.2 units at y 0, -3 and -6, the coin on the first.
     static void Tower()
     {
         var platforms = Tilting(true).transform;
-        for (int i = 0; i < 2; i++) {
+        for (int i = 0; i < 3; i++) {
             var platform = Make("Platform" + i, platforms, components: new[] { typeof(Rigidbody2D), typeof(SpriteRenderer) });
             platform.GetComponent<SpriteRenderer>().sprite = new Sprite("Platform", new Vector2(20, 2));
             platform.transform.localScale = new Vector3(0.1f, 0.1f, 1);
@@ -28,6 +28,12 @@ public class PlatformTests
         }
         Make("Coin", tag: "Player", components: new[] { typeof(Rigidbody2D), typeof(SpriteRenderer) }).transform.position = new Vector3(0, 0.3f);
         Make("Canvas", components: typeof(ScoreCount));
+    }
+
+    static void TurnedTower()
+    {
+        Tower();
+        GameObject.Find("Platform0").transform.eulerAngles = new Vector3(0, 0, -90);
     }
 
     [Fact]
@@ -53,10 +59,37 @@ public class PlatformTests
         tilting.gravity = true;
         Frames(1);
         Assert.Equal("Platform0", tilting.platform.name);
+
+        // Climbing back to the top and falling off it, the coin comes to the next one down, here
+        // below its centre as on the low end of a tilted platform; with gravity turned the same
+        // holds upward.
+        Input.keysHeld.Clear();
+        tilting.gravity = false;
+        GameObject.Find("Coin").transform.position = new Vector3(0, -6.5f);
+        Frames(2);
+        GameObject.Find("Coin").transform.position = new Vector3(0, 0.5f);
+        Frames(1);
+        Assert.Equal("Platform0", tilting.platform.name);
+        GameObject.Find("Coin").transform.position = new Vector3(0, -3.5f);
+        Frames(1);
+        Assert.Equal("Platform1", tilting.platform.name);
+        tilting.gravity = true;
+        GameObject.Find("Coin").transform.position = new Vector3(0, -6.2f);
+        Frames(1);
+        Assert.Equal("Platform2", tilting.platform.name);
+        GameObject.Find("Coin").transform.position = new Vector3(0, -2.5f);
+        Frames(1);
+        Assert.Equal("Platform1", tilting.platform.name);
+
+        // A platform that rests turned turns as fast as a level one.
+        Load("Level", TurnedTower);
+        Input.keysHeld.Add(KeyCode.LeftArrow);
+        Frames(10);
+        Assert.Equal(-72, Body("Platform0").rotation, 3);
     }
 
     [Fact]
-    public void OnADesktopRReloadsAndWFinishes_OnAPhoneTheTiltTurns()
+    public void OnADesktopRReloadsAndWFinishes_OnAPhoneTheTiltOrATouchTurns()
     {
         Load("Level", Tower);
         var tilting = GameObject.Find("Platforms").GetComponent<PlatformTilting>();
@@ -72,6 +105,13 @@ public class PlatformTests
         Input.acceleration = new Vector3(0.5f, 0);
         Frames(300);
         Assert.Equal(-45, Body("Platform0").rotation, 1);
+
+        Load("Level", TurnedTower);
+        SystemInfo.deviceType = DeviceType.Handheld;
+        PlayerPrefs.SetInt("rotate", 1);
+        Input.touches = new[] { new Touch { position = new Vector2(100, 500) } };
+        Frames(10);
+        Assert.Equal(-72, Body("Platform0").rotation, 3);
     }
 
     [Fact]
@@ -221,7 +261,7 @@ public class PlatformTests
     }
 
     [Fact]
-    public void AResizablePlatformsMarkersAreRebuiltAsItShrinks()
+    public void AResizablePlatformsMarkersAreRebuiltAsItShrinksOrGrows()
     {
         Load("Level", () => {
             var resize = Resizable();
@@ -235,6 +275,16 @@ public class PlatformTests
             markers.Add(holder.childCount - 1);
         }
         Assert.Equal(new[] { 7, 5, 5, 3, 1, 1 }, markers);
+
+        Load("Level", () => {
+            var resize = Resizable();
+            resize.transform.localScale = new Vector3(0.03f, 0.1f, 1);
+            resize.shrink = false;
+            resize.expand = true;
+            resize.expandLimit = 0.06f;
+        });
+        Frames(3);
+        Assert.Equal(3, GameObject.Find("ResizablePlatform").transform.childCount - 1);
     }
 
     [Fact]
