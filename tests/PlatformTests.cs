@@ -52,7 +52,8 @@ public class PlatformTests
         Assert.Equal(0, Body("Platform1").rotation);
 
         var tilting = GameObject.Find("Platforms").GetComponent<PlatformTilting>();
-        GameObject.Find("Coin").transform.position = new Vector3(0, -1.5f);
+        var coin = GameObject.Find("Coin").transform;
+        coin.position = new Vector3(0, -1.5f);
         Frames(1);
         Assert.Equal("Platform1", tilting.platform.name);
         // With gravity turned the coin rises past it, back to the one above.
@@ -65,19 +66,19 @@ public class PlatformTests
         // holds upward.
         Input.keysHeld.Clear();
         tilting.gravity = false;
-        GameObject.Find("Coin").transform.position = new Vector3(0, -6.5f);
+        coin.position = new Vector3(0, -6.5f);
         Frames(2);
-        GameObject.Find("Coin").transform.position = new Vector3(0, 0.5f);
+        coin.position = new Vector3(0, 0.5f);
         Frames(1);
         Assert.Equal("Platform0", tilting.platform.name);
-        GameObject.Find("Coin").transform.position = new Vector3(0, -3.5f);
+        coin.position = new Vector3(0, -3.5f);
         Frames(1);
         Assert.Equal("Platform1", tilting.platform.name);
         tilting.gravity = true;
-        GameObject.Find("Coin").transform.position = new Vector3(0, -6.2f);
+        coin.position = new Vector3(0, -6.2f);
         Frames(1);
         Assert.Equal("Platform2", tilting.platform.name);
-        GameObject.Find("Coin").transform.position = new Vector3(0, -2.5f);
+        coin.position = new Vector3(0, -2.5f);
         Frames(1);
         Assert.Equal("Platform1", tilting.platform.name);
 
