@@ -20,7 +20,7 @@ public class Piggy : MonoBehaviour {
             GameObject.Find("MusicEmpty(Clone)").transform.GetChild(0).GetComponent<AudioSource>().mute = true;
         }
 
-        GameObject.FindWithTag("Canvas").transform.GetChild(0).GetComponent<Button>().GetComponent<Button>().onClick.AddListener(delegate {
+        GameObject.FindWithTag("Canvas").transform.GetChild(0).GetComponent<Button>().onClick.AddListener(delegate {
             if (GameObject.Find("MusicEmpty(Clone)") && PlayerPrefs.GetInt("music") == 0) {
                 GameObject.Find("MusicEmpty(Clone)").transform.GetChild(0).GetComponent<AudioSource>().mute = false;
             }
