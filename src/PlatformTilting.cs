@@ -10,10 +10,10 @@ public class PlatformTilting : MonoBehaviour {
     bool test;
 
     public bool gravity;
-    float k;
+    float platformAngle;
     float tiltSpeed = 2.7f;
     public Transform platform;
-    float toutch = 1;
+    float touchTiltSpeed = 1;
     private Vector2 center;
     private Vector2 rightDown;
     private Vector2 leftDown;
@@ -63,20 +63,20 @@ public class PlatformTilting : MonoBehaviour {
     }
 
     private void FixedUpdate() {
-        k = platform.eulerAngles.z;
+        platformAngle = platform.eulerAngles.z;
 
         // All four corners use extents.x for both axes, so the platform is treated as a square
-        // whose side is its width before being rotated by k.
+        // whose side is its width before being rotated by platformAngle.
         rightDown = new Vector2(platform.GetComponent<SpriteRenderer>().bounds.extents.x, -platform.GetComponent<SpriteRenderer>().bounds.extents.x);
         leftDown = new Vector2(-platform.GetComponent<SpriteRenderer>().bounds.extents.x, -platform.GetComponent<SpriteRenderer>().bounds.extents.x);
         rightUp = new Vector2(platform.GetComponent<SpriteRenderer>().bounds.extents.x, platform.GetComponent<SpriteRenderer>().bounds.extents.x);
         leftUp = new Vector2(-platform.GetComponent<SpriteRenderer>().bounds.extents.x, platform.GetComponent<SpriteRenderer>().bounds.extents.x);
         center = platform.transform.position;
 
-        Vector2 rd = ByRotationMatrix(rightDown, k) + center;
-        Vector2 ld = ByRotationMatrix(leftDown, k) + center;
-        Vector2 ru = ByRotationMatrix(rightUp, k) + center;
-        Vector2 lu = ByRotationMatrix(leftUp, k) + center;
+        Vector2 rd = ByRotationMatrix(rightDown, platformAngle) + center;
+        Vector2 ld = ByRotationMatrix(leftDown, platformAngle) + center;
+        Vector2 ru = ByRotationMatrix(rightUp, platformAngle) + center;
+        Vector2 lu = ByRotationMatrix(leftUp, platformAngle) + center;
 
         if (!gravity) {
             if (player.transform.position.x - player.transform.GetComponent<SpriteRenderer>().bounds.extents.x > center.x + platform.GetComponent<SpriteRenderer>().bounds.extents.x ||
@@ -124,11 +124,11 @@ public class PlatformTilting : MonoBehaviour {
 
             if (Input.GetKey(KeyCode.LeftArrow)) {
                 // The target is always 90° beyond the current rotation, so holding the key keeps
-                // the platform turning. Each step it moves toutch*deltaTime of that gap, about
+                // the platform turning. Each step it moves touchTiltSpeed*deltaTime of that gap, about
                 // 1.8° at a 0.02 s step.
-                platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, tiltAngle + platform.GetComponent<Rigidbody2D>().rotation, toutch * Time.deltaTime));
+                platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, tiltAngle + platform.GetComponent<Rigidbody2D>().rotation, touchTiltSpeed * Time.deltaTime));
             } else if (Input.GetKey(KeyCode.RightArrow)) {
-                platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, -tiltAngle + platform.GetComponent<Rigidbody2D>().rotation, toutch * Time.deltaTime));
+                platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, -tiltAngle + platform.GetComponent<Rigidbody2D>().rotation, touchTiltSpeed * Time.deltaTime));
             } else {
                 // With no input the platform eases back to the angle it had when it was chosen.
                 platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, originalPlatformRotation, Time.deltaTime));
@@ -153,9 +153,9 @@ public class PlatformTilting : MonoBehaviour {
                     // cancel. A touch exactly on the centre line does nothing.
                     foreach (var touch in Input.touches) {
                         if (touch.position.x < Screen.width / 2) {
-                            platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, tiltAngle + platform.GetComponent<Rigidbody2D>().rotation, toutch * Time.deltaTime));
+                            platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, tiltAngle + platform.GetComponent<Rigidbody2D>().rotation, touchTiltSpeed * Time.deltaTime));
                         } else if (touch.position.x > Screen.width / 2) {
-                            platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, -tiltAngle + platform.GetComponent<Rigidbody2D>().rotation, toutch * Time.deltaTime));
+                            platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, -tiltAngle + platform.GetComponent<Rigidbody2D>().rotation, touchTiltSpeed * Time.deltaTime));
                         }
                     }
                 } else {

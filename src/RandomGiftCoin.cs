@@ -6,7 +6,7 @@ public class RandomGiftCoin : MonoBehaviour {
 	/// The last 14 sprites in Coins are treated as legendary and are left out of the reduced
 	/// ranges.
 	/// </summary>
-	private int spriteCount, legendaryCoinCount = 14;
+	private int coinIndex, legendaryCoinCount = 14;
 	private bool colFlag, translateCoinFlag, textFlag;
     private Transform canvas;
 	
@@ -19,32 +19,32 @@ public class RandomGiftCoin : MonoBehaviour {
 		// sprites: 0–39, 0–25, 0–12.
 		if (transform.name.Contains("0")) {
 			
-			spriteCount = Random.Range(0, Resources.LoadAll<Sprite>("Coins").Length);
+			coinIndex = Random.Range(0, Resources.LoadAll<Sprite>("Coins").Length);
 			
 		} else if (transform.name.Contains("1")) {
 			
-			spriteCount = Random.Range(0, Resources.LoadAll<Sprite>("Coins").Length - legendaryCoinCount);
+			coinIndex = Random.Range(0, Resources.LoadAll<Sprite>("Coins").Length - legendaryCoinCount);
 			
 		} else if (transform.name.Contains("2")) {
 			
-			spriteCount = Random.Range(0, (Resources.LoadAll<Sprite>("Coins").Length - legendaryCoinCount) / 2);
+			coinIndex = Random.Range(0, (Resources.LoadAll<Sprite>("Coins").Length - legendaryCoinCount) / 2);
 			
 		} else if (transform.name.Contains("3")) {
 			
-			spriteCount = Random.Range(0, (Resources.LoadAll<Sprite>("Coins").Length - legendaryCoinCount) / 2);
+			coinIndex = Random.Range(0, (Resources.LoadAll<Sprite>("Coins").Length - legendaryCoinCount) / 2);
 			
 		} else if (transform.name.Contains("4")) {
 			
-			spriteCount = Random.Range(0, Resources.LoadAll<Sprite>("Coins").Length - legendaryCoinCount);
+			coinIndex = Random.Range(0, Resources.LoadAll<Sprite>("Coins").Length - legendaryCoinCount);
 			
 		} else if (transform.name.Contains("5")) {
 			
-			spriteCount = Random.Range(0, Resources.LoadAll<Sprite>("Coins").Length);
+			coinIndex = Random.Range(0, Resources.LoadAll<Sprite>("Coins").Length);
 			
 		}
 		
 		// Sprites must be named by their index, for example Coins/7.
-		GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Coins/" + spriteCount);
+		GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Coins/" + coinIndex);
 		
 	}
 
@@ -83,9 +83,9 @@ public class RandomGiftCoin : MonoBehaviour {
             colFlag = true;
             GameObject.Find("Dots").SetActive(false);
 
-            if (!PlayerPrefs.HasKey(spriteCount.ToString())) {
+            if (!PlayerPrefs.HasKey(coinIndex.ToString())) {
 
-            PlayerPrefs.SetInt(spriteCount.ToString(), 0);
+            PlayerPrefs.SetInt(coinIndex.ToString(), 0);
 
             translateCoinFlag = true;
 

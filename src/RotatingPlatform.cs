@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class RotatingPlatform : MonoBehaviour
 {
-    float i;
+    float angle;
 
     public float speed;
 
@@ -17,8 +17,8 @@ public class RotatingPlatform : MonoBehaviour
     {
         // Angle accumulates without wrapping; speed is in degrees per second, added to the start
         // angle.
-        i += Time.deltaTime * speed;
+        angle += Time.deltaTime * speed;
 
-        GetComponent<Rigidbody2D>().MoveRotation(i + originalRotation.z);
+        GetComponent<Rigidbody2D>().MoveRotation(angle + originalRotation.z);
     }
 }
