@@ -115,7 +115,7 @@ public class AddStripes : MonoBehaviour
 
         // Any sibling means old markers (or the nail) remain; the parent's child 0 is kept as the
         // platform itself.
-        if (transform.parent.childCount - 1 > 0)
+        if (transform.parent.childCount > 1)
         {
             for (int i = 1; i < transform.parent.transform.childCount; i++)
             {

@@ -124,8 +124,8 @@ public class PlatformTilting : MonoBehaviour {
 
             if (Input.GetKey(KeyCode.LeftArrow)) {
                 // The target is always 90° beyond the current rotation, so holding the key keeps
-                // the platform turning. Each step it moves touchTiltSpeed*deltaTime of that gap, about
-                // 1.8° at a 0.02 s step.
+                // the platform turning. Each step it moves touchTiltSpeed*deltaTime of that gap,
+                // about 1.8° at a 0.02 s step.
                 platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, tiltAngle + platform.GetComponent<Rigidbody2D>().rotation, touchTiltSpeed * Time.deltaTime));
             } else if (Input.GetKey(KeyCode.RightArrow)) {
                 platform.GetComponent<Rigidbody2D>().MoveRotation(Mathf.Lerp(platform.GetComponent<Rigidbody2D>().rotation, -tiltAngle + platform.GetComponent<Rigidbody2D>().rotation, touchTiltSpeed * Time.deltaTime));
